@@ -4,6 +4,9 @@ using System.Diagnostics;
 
 namespace RenveVel
 {
+    public delegate void EventWithParameter<S, E>(S sender, E e);            //Evènement avec émetteur et paramètres
+    public delegate void EventHandler<S>(S sender);                         //Evènement sans paramètre, seulement l'émetteur
+
     public class ModelEventArgs : EventArgs                                 //Evènement informant qu'il faut que le texte de la fenetre principale soit changé
     {
         public string text = "";                                    //Nouveau texte à afficher 
@@ -35,12 +38,12 @@ namespace RenveVel
         public string text = "";                                    //Nouveau texte à afficher 
         public string title = "";                                   //Titre de la boîte de message
         public System.Windows.Forms.DialogResult res = System.Windows.Forms.DialogResult.OK;
-        public int type;                                           // Différents icones
-        public int buttons;                                        // Différents boutons 
+        public System.Windows.Forms.MessageBoxIcon type;           // Différents icones
+        public System.Windows.Forms.MessageBoxButtons buttons;     // Différents boutons 
         public String whois = "";                                  // Qui le demande
 
         //Constructeur
-        public MessageBoxEventArgs(String text = "", String title = "",int type = 0,int buttons = 0, String whois = "")
+        public MessageBoxEventArgs(String text = "", String title = "",System.Windows.Forms.MessageBoxIcon type = 0,System.Windows.Forms.MessageBoxButtons buttons = 0, String whois = "")
         {
             this.text = text;
             this.title = title;

@@ -129,7 +129,7 @@ namespace RenveVel
                 //  On bloque le button de MAJ, pendant la vérification
                 updating?.Invoke(this, new ButtonEnabledEventArgs(false));
 
-                if (!UpToDate())  //  Si elle n'est pas a jour
+                if (!upToDate)  //  Si elle n'est pas a jour
                 {
                     //  On lance la mise à jour automatiquement
                     if (commandLine)
