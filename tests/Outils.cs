@@ -47,7 +47,7 @@ namespace RenveVel.Tests
     }
 
     /// <summary>
-    /// Serveur de mise à jour local : HttpListener sur 127.0.0.1 qui sert les fichiers d'un dossier,
+    /// Serveur de mise à jour local : HttpListener sur 127.0.0.1 qui sert les fichiers d'un dossier (d'abord le jeu de stubs/serveur),
     /// 404 pour un fichier absent, 500 au GET d'un fichier ".panne"
     /// </summary>
     sealed class Serveur : IDisposable
@@ -65,13 +65,7 @@ namespace RenveVel.Tests
             listener.Prefixes.Add(Url);
             listener.Start();
             new Thread(Servir) { IsBackground = true }.Start();
-        }
-
-        /// <summary>
-        /// Place le jeu de mise à jour de stubs/serveur, ses adresses pointées sur ce serveur
-        /// </summary>
-        public void PlacerJeuStubs()
-        {
+            // Le jeu de mise à jour de stubs/serveur, ses adresses pointées sur ce serveur
             foreach (string f in Directory.GetFiles(Path.Combine(Outils.Stubs, "serveur")))
             {
                 string cible = Path.Combine(Dossier, Path.GetFileName(f));

@@ -53,7 +53,6 @@ namespace RenveVel.Tests
             using (Serveur serveur = new Serveur())
             using (Appli appli = new Appli("1.01", serveur.Url + "RenveVel.maj"))
             {
-                serveur.PlacerJeuStubs();
                 appli.Lancer();
                 appli.Cliquer("^Mise .+ jour$");
                 Assert.True(Outils.Attendre(() => appli.LireMain().Contains("TALNOREX est à jour")));
@@ -71,7 +70,6 @@ namespace RenveVel.Tests
             using (Serveur serveur = new Serveur())
             using (Appli appli = new Appli("1.00", serveur.Url + "RenveVel.maj"))
             {
-                serveur.PlacerJeuStubs();
                 appli.Lancer();
                 appli.Cliquer("^Mise .+ jour$");
                 appli.Cliquer("^Yes$");
@@ -96,7 +94,6 @@ namespace RenveVel.Tests
             using (Serveur serveur = new Serveur())
             using (Appli appli = new Appli("1.01", serveur.Url + "RenveVel-1.01.maj"))
             {
-                serveur.PlacerJeuStubs();
                 appli.Lancer();
                 appli.Cliquer("^Force MaJ$");
                 Assert.NotNull(appli.Fenetre("^TALNOREX version 0.00$"));
@@ -112,7 +109,6 @@ namespace RenveVel.Tests
             using (Serveur serveur = new Serveur())
             using (Appli appli = new Appli("1.00", serveur.Url + "RenveVel.maj"))
             {
-                serveur.PlacerJeuStubs();
                 appli.Lancer("auto");
                 Assert.True(appli.Process.WaitForExit(60000));
                 Assert.Contains("<Version>1.01</Version>", File.ReadAllText(appli.CheminCfg));
