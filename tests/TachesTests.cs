@@ -117,6 +117,35 @@ namespace RenveVel.Tests
         }
 
         [Fact]
+        public void Fermer_QuitteAuRepos_EtDemandeConfirmationPendantLaMiseAJour()
+        {
+            using (Appli appli = new Appli("1.00"))
+            {
+                appli.Lancer();
+                appli.Cliquer("^Fermer$");
+                Assert.True(appli.Process.WaitForExit(10000));
+            }
+            using (Serveur serveur = new Serveur())
+            using (Appli appli = new Appli("1.00", serveur.Url + "RenveVel.maj"))
+            {
+                string tdu = serveur.Dossier + "Outils-1.01.tdu";
+                File.WriteAllText(tdu, File.ReadAllText(tdu).Replace("echo 1.01 > C:\\local\\Outils/version.txt", "sleep 30"));
+                appli.Lancer();
+                appli.Cliquer("^Mise .+ jour$");
+                appli.Cliquer("^Yes$");
+                Assert.True(Outils.Attendre(() => File.Exists(appli.Travail + "Outils/LISEZMOI.txt")));
+                appli.Cliquer("^Fermer$");
+                Assert.NotNull(appli.Fenetre("^Confirmation$"));
+                appli.Cliquer("^No$");
+                Assert.False(appli.Process.WaitForExit(2000));
+                appli.Cliquer("^Fermer$");
+                appli.Cliquer("^Yes$");
+                Assert.True(appli.Process.WaitForExit(10000));
+                Assert.Equal(0, appli.Process.ExitCode);
+            }
+        }
+
+        [Fact]
         public void Assistance_SOuvre_EtSeRouvreApresFermeture()
         {
             using (Appli appli = new Appli("1.00"))
