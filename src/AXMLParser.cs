@@ -242,7 +242,7 @@ namespace RenveVel
                 // download never leaves a file at location.
                 if ((watch.ElapsedMilliseconds > CONSTANTES.TIMEOUT)||(!(webError == null))||(watchthr.ElapsedMilliseconds > taille))
                 {
-                    deleteFile(location);
+                    deleteFile(Path.IsPathRooted(location) ? location : path + location);
                     // A web error takes precedence over the timeout messages; both timeout
                     // messages can be logged together.
                     if (webError == null)
@@ -415,9 +415,9 @@ namespace RenveVel
 
             try
             {
-                // Exclusive read-write open: any sharing conflict means another process holds the
+                // Exclusive read open: any sharing conflict means another process holds the
                 // file.
-                stream = file.Open(FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+                stream = file.Open(FileMode.Open, FileAccess.Read, FileShare.None);
                 return false;
             }
             catch (IOException)

@@ -92,15 +92,15 @@ namespace RenveVel
                 while (Version_Maj.Any())
                 {
                      Version_Maj.RemoveAt(0);
-                    if (Script_Maj != null)
+                    if (Script_Maj != null && Script_Maj.Any())
                     {
                         Script_Maj.RemoveAt(0);
                     }
-                    if (Explication_Maj != null)
+                    if (Explication_Maj != null && Explication_Maj.Any())
                     {
                         Explication_Maj.RemoveAt(0);
                     }
-                    if (Cible_Maj != null)
+                    if (Cible_Maj != null && Cible_Maj.Any())
                     {
                         Cible_Maj.RemoveAt(0);
                     }

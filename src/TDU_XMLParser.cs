@@ -156,7 +156,7 @@ namespace RenveVel
             {
                 result = result & URLExists(DWN[i][0]);
             }
-            return true;
+            return result;
         }
 
         public override bool execute()
@@ -239,7 +239,7 @@ namespace RenveVel
             if (exists == false)
                 Directory.CreateDirectory(MKDir[i]);
 
-            return exists;
+            return Directory.Exists(MKDir[i]);
         }
 
         private bool mkdir()
@@ -260,7 +260,7 @@ namespace RenveVel
             {
                 ProcessStartInfo procStartInfo = new ProcessStartInfo("cmd", "/c" + EXE[i][1])
                 {
-                    RedirectStandardError = true,
+                    RedirectStandardError = EXE[i][0] == "Wait",
                     UseShellExecute = false,
                     CreateNoWindow = true,
                 };
@@ -272,6 +272,7 @@ namespace RenveVel
                     error = proc.StandardError.ReadToEnd();
                     proc.WaitForExit(60000);
                 }
+                proc.Dispose();
 
                 // On souleve une exception si la commande renvoie une erreur
                 if (error != "")
@@ -352,7 +353,7 @@ namespace RenveVel
                     {
                         directories[j].Delete(true);
                     }
-                    return !dir.Exists;
+                    return !dir.EnumerateFileSystemInfos().Any();
 
                 case "File":
                     if (File.Exists(RM[i][1]))

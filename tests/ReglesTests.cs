@@ -55,6 +55,7 @@ namespace RenveVel.Tests
                 MAJ_XMLParser parser = new MAJ_XMLParser("a", dossier, "maj");
                 parser.LoadXml();
                 Assert.False(parser.parse());
+                parser.Dispose();
             }
         }
 
