@@ -215,8 +215,8 @@ namespace RenveVel
             webError = null;
             // Starts at 1000000 but URLExists overwrites it with the HEAD Content-Length before it
             // is used.
-            long timeLeft = 1000000, taille = 0;
-            if (this.URLExists(url, ref timeLeft))
+            long taille = 1000000, tempsImparti = 0;
+            if (this.URLExists(url, ref taille))
             {
                 watchthr.Restart();
                 watch.Restart();
@@ -224,12 +224,12 @@ namespace RenveVel
                 // Total budget in ms is size divided by MIN_SPEED plus TIMEOUT: a 500000-byte file
                 // gives 500000/50 + 10000 = 20000 ms. A missing Content-Length of -1 gives 0 +
                 // 10000.
-                taille = (((long)(timeLeft / CONSTANTES.MIN_SPEED) ) + CONSTANTES.TIMEOUT);
-                OnLogChanged(new ModelEventArgs("Telechargement: "+url +"  Temps imparti: "+ taille + " ms\r\n"));
+                tempsImparti = ((taille / CONSTANTES.MIN_SPEED) + CONSTANTES.TIMEOUT);
+                OnLogChanged(new ModelEventArgs("Telechargement: "+url +"  Temps imparti: "+ tempsImparti + " ms\r\n"));
                 // Busy-waits with no sleep; the loop ends when OnDownloadCompleted sets
                 // downloadEnded, when watch (restarted on every progress event) passes TIMEOUT
-                // with no progress, or when watchthr passes the total budget taille.
-                while (!downloadEnded && ((watch.ElapsedMilliseconds < CONSTANTES.TIMEOUT)&&(watchthr.ElapsedMilliseconds< taille))){ OnWaiting(); }
+                // with no progress, or when watchthr passes the total budget tempsImparti.
+                while (!downloadEnded && ((watch.ElapsedMilliseconds < CONSTANTES.TIMEOUT)&&(watchthr.ElapsedMilliseconds< tempsImparti))){ OnWaiting(); }
                 watch.Stop();
                 watchthr.Stop();
                 bool test = this.webClient.IsBusy;
@@ -240,7 +240,7 @@ namespace RenveVel
                 System.GC.Collect();
                 // Any timeout or a web error deletes the partial file before throwing, so a failed
                 // download never leaves a file at location.
-                if ((watch.ElapsedMilliseconds > CONSTANTES.TIMEOUT)||(!(webError == null))||(watchthr.ElapsedMilliseconds > taille))
+                if ((watch.ElapsedMilliseconds > CONSTANTES.TIMEOUT)||(!(webError == null))||(watchthr.ElapsedMilliseconds > tempsImparti))
                 {
                     deleteFile(Path.IsPathRooted(location) ? location : path + location);
                     // A web error takes precedence over the timeout messages; both timeout
@@ -251,7 +251,7 @@ namespace RenveVel
                         {
                             OnLogChanged(new ModelEventArgs("Erreur timeout, arrêt trop long lors du téléchargement\r\n", "", "", false, false, false, true));
                         }
-                        if (watchthr.ElapsedMilliseconds > taille)
+                        if (watchthr.ElapsedMilliseconds > tempsImparti)
                         {
                             OnLogChanged(new ModelEventArgs("Erreur timeout,temps global de téléchargement trop long\r\n", "", "", false, false, false, true));
                         }

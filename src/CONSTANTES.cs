@@ -19,9 +19,7 @@ namespace RenveVel
         /// </summary>
         public const string DEFAULT_PATH = "C:\\local\\";
 
-        //monotask
         public const string TEMP_FILE = "tempFile.tmp";
-        //exterm
         public const string ZIPEXT = ".zip";
 
         //XML balises
@@ -50,7 +48,6 @@ namespace RenveVel
 
         public const string IN = "Input";
         public const string OUT = "Output";
-        //####### CMV.xml   cmbActivity
         public const int RM_NB_ATTR = 1;
         public static readonly string[] RM_ATTR = new string[] { "Type" };
         public const string FLAG_REC = "All";

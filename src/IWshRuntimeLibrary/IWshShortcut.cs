@@ -17,7 +17,7 @@ namespace IWshRuntimeLibrary
         /// DispId 0 marks FullName as the default member, matching the DefaultMember attribute on
         /// the interface. It is read-only and gives the path of the shortcut file.
         /// </summary>
-        [DispId(0)] // Used for a default objectValuation
+        [DispId(0)] // Default member
         string FullName { [return: MarshalAs(UnmanagedType.BStr)] [DispId(0), MethodImpl(MethodImplOptions.InternalCall)] get; }
         [DispId(1001)] // Description
         string Description { [return: MarshalAs(UnmanagedType.BStr)] [DispId(1001), MethodImpl(MethodImplOptions.InternalCall)] get; [param: In, MarshalAs(UnmanagedType.BStr)] [DispId(1001), MethodImpl(MethodImplOptions.InternalCall)] set; }
