@@ -232,7 +232,6 @@ namespace RenveVel
                 while (!downloadEnded && ((watch.ElapsedMilliseconds < CONSTANTES.TIMEOUT)&&(watchthr.ElapsedMilliseconds< tempsImparti))){ OnWaiting(); }
                 watch.Stop();
                 watchthr.Stop();
-                bool test = this.webClient.IsBusy;
                 // Cancels and disposes on every path, including success, so the WebClient from
                 // DownloadFile is never reused.
                 this.webClient.CancelAsync();
@@ -470,7 +469,6 @@ namespace RenveVel
             if(this.webClient != null)
             {
                 this.webClient.CancelAsync();
-                bool test = this.webClient.IsBusy;
                 this.webClient.Dispose();
             }
             this.webClient = null;

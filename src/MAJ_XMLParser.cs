@@ -20,9 +20,7 @@ namespace RenveVel
         public override bool parse()
         {
             //tous les noeuds de type "MaJ" dans ce document
-            XmlNodeList nodeMaJ = doc.GetElementsByTagName("MaJ");
-
-            Nombre_Maj = nodeMaJ.Count;
+            Nombre_Maj = doc.GetElementsByTagName("MaJ").Count;
             Version_Maj = new List<Double>();
             Explication_Maj = new List<String>();
             Script_Maj = new List<String>();
@@ -30,16 +28,14 @@ namespace RenveVel
             //arborescence XML à deux niveaux
             foreach (XmlNode node in nodes)
             {
-                string balise = node.Name;
-                switch (balise)
+                switch (node.Name)
                 {
                     // balise Maj, balise de début de sequence de mise à jour pour une version donné
                     case "MaJ":
                         Version_Maj.Add(Convert.ToDouble(node.Attributes["Version"].Value, nfi1));
                         foreach (XmlNode fils in node.ChildNodes)
                         {
-                            balise = fils.Name;
-                            switch (balise)
+                            switch (fils.Name)
                             { 
                                 case "Description":
                                     Explication_Maj.Add(fils.InnerText);

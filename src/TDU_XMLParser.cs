@@ -46,14 +46,12 @@ namespace RenveVel
             MSG = new List<string>();
             EXT = new List<string[]>();
             ordre = new List<string>();
-            string Name;
 
             foreach (System.Xml.XmlNode node in nodes)
             {
                 ordre.Add(node.Name);
-                Name = node.Name;
 
-                switch (Name)
+                switch (node.Name)
                 {
                     case "Mkdir":
                         MKDir.Add(node.InnerText.Trim());
@@ -76,8 +74,7 @@ namespace RenveVel
                         // Récupération des arguments de Download : URL et Localisation
                         foreach (System.Xml.XmlNode childNode in node.ChildNodes)
                         {
-                            Name = childNode.Name;
-                            switch (Name)
+                            switch (childNode.Name)
                             {
                                 case "URL":
                                     tabS2[0] = childNode.InnerText.Trim();
@@ -116,8 +113,7 @@ namespace RenveVel
                         // Récupération des arguments de Extract : Fichier à extraire et sortie
                         foreach (System.Xml.XmlNode childNode in node.ChildNodes)
                         {
-                            Name = childNode.Name;
-                            switch (Name)
+                            switch (childNode.Name)
                             {
                                 case "Input":
                                     tabS4[0] = childNode.InnerText.Trim();
@@ -235,8 +231,7 @@ namespace RenveVel
         {
             OnLogChanged(new ModelEventArgs("Creation du dossier;  " + MKDir[i] + "\r\n"));
 
-            bool exists = Directory.Exists(MKDir[i]);
-            if (exists == false)
+            if (!Directory.Exists(MKDir[i]))
                 Directory.CreateDirectory(MKDir[i]);
 
             return Directory.Exists(MKDir[i]);

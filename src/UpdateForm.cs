@@ -269,7 +269,7 @@ namespace RenveVel
                     // Average speed since the stopwatch started, in MiB per second. For example,
                     // 5,242,880 bytes over 2 s gives "2.50 Mo/s". This is double division, so a
                     // zero elapsed time gives Infinity or NaN rather than an exception.
-                    labelSpeed.Text = string.Format("{0} Mo/s  ", (((double)e.data.BytesReceived / 1024d / 1024d) / e.sw.Elapsed.TotalSeconds).ToString("0.00"));
+                    labelSpeed.Text = string.Format("{0} Mo/s  ", ((e.data.BytesReceived / 1024d / 1024d) / e.sw.Elapsed.TotalSeconds).ToString("0.00"));
 
 
                     // ProgressBar.Value throws ArgumentOutOfRangeException outside
@@ -288,7 +288,7 @@ namespace RenveVel
 
                     // Bytes are shown as MiB with two decimals. For example, 3,145,728 of
                     // 10,485,760 gives "3.00 Mo / 10.00 Mo".
-                    labelDownloaded.Text = string.Format("{0} Mo / {1} Mo  ", ((double)e.data.BytesReceived / 1024d / 1024d).ToString("0.00"), ((double)e.data.TotalBytesToReceive / 1024d / 1024d).ToString("0.00"));
+                    labelDownloaded.Text = string.Format("{0} Mo / {1} Mo  ", (e.data.BytesReceived / 1024d / 1024d).ToString("0.00"), (e.data.TotalBytesToReceive / 1024d / 1024d).ToString("0.00"));
 
                 }
                 else
