@@ -59,7 +59,7 @@ namespace RenveVel
 
                     case "Remove":
                         string[] tabS = new string[2];
-                        for (int i = 0; i < 1; i++)
+                        for (int i = 0; i < CONSTANTES.RM_NB_ATTR; i++)
                         {
                             tabS[i] = node.Attributes[CONSTANTES.RM_ATTR[i]].Value;
                         }
@@ -98,7 +98,7 @@ namespace RenveVel
 
                     case "Execute":
                         string[] tabS3 = new string[2];
-                        for (int i = 0; i < 1; i++)
+                        for (int i = 0; i < CONSTANTES.EXE_NB_ATTR; i++)
                         {
                             tabS3[i] = node.Attributes[CONSTANTES.EXE_ATTR[i]].Value;
                         }
@@ -265,7 +265,7 @@ namespace RenveVel
                 if (EXE[i][0] == "Wait")
                 {
                     error = proc.StandardError.ReadToEnd();
-                    proc.WaitForExit(60000);
+                    proc.WaitForExit(CONSTANTES.TIMEOUT_EXE);
                 }
                 proc.Dispose();
 
