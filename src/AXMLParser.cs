@@ -109,7 +109,7 @@ namespace RenveVel
         }
         
         /***
-         * \fn protected void Onwaitging<>
+         * \fn protected void OnWaiting<>
          * \brief trigger Waiting evt
          */
         protected virtual void OnWaiting()
@@ -117,7 +117,7 @@ namespace RenveVel
             this.wait?.Invoke(this);
         }
         /***
-         * \fn protected void OnMessgageChanged <ModelEventArgs e>
+         * \fn protected void OnMessageChanged <ModelEventArgs e>
          * \brief trigger MessageChanged evt
          */
         protected virtual void OnMessageChanged(ModelEventArgs e)
@@ -165,7 +165,7 @@ namespace RenveVel
         // Sender, ProgressbarValue
         public event EventWithParameter<AXMLParser, ProgressBarEventArgs> mainProgressBar;//Changement de progressBar principale
 
-        //#### public bool DownloadFile <urlAddress,location,watch>
+        //#### protected bool DownloadFile <urlAddress,location,watch>
         protected bool DownloadFile(string urlAddress, string location,Stopwatch watch)
         {
             string url = "";
@@ -385,7 +385,7 @@ namespace RenveVel
             if (bom[0] == 0 && bom[1] == 0 && bom[2] == 0xfe && bom[3] == 0xff) return Encoding.UTF32;
             return Encoding.Default;
         }
-        //### protected void WayitFile <filename>
+        //### protected void waitFile <filename>
         protected virtual void waitFile(string filename)
         {
             Stopwatch watchfile = new Stopwatch();

@@ -38,14 +38,14 @@ namespace RenveVel
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             InitializeComponent();
-            this.Load += UpdateForm_Load1;
+            this.Load += UpdateForm_Load;
 
             // This runs after InitializeComponent, so the version is appended to the "Version :"
             // text set there.
             Version.Text += Assembly.GetExecutingAssembly().GetName().Version.ToString();
         }
 
-        private void UpdateForm_Load1(object sender, EventArgs e)
+        private void UpdateForm_Load(object sender, EventArgs e)
         {
             // Load fires when the form is first shown, so setController must come before Show. In
             // command-line mode the check then starts with no button press.
@@ -520,7 +520,7 @@ namespace RenveVel
         /// Méthode appelée lors de la presse sur le label aide
         /// </summary>
         /// <param name="e"></param> les informations
-        private void label1_Click(object sender, EventArgs e)
+        private void aide_Click(object sender, EventArgs e)
         {
 
         }
@@ -896,7 +896,7 @@ namespace RenveVel
             this.aide.Size = new System.Drawing.Size(107, 13);
             this.aide.TabIndex = 37;
             this.aide.Text = "En cas de problème :";
-            this.aide.Click += new System.EventHandler(this.label1_Click);
+            this.aide.Click += new System.EventHandler(this.aide_Click);
             // 
             // pictureBox1
             // 
